@@ -91,7 +91,7 @@ public class DataStream : MonoBehaviour
             string[] temp = s[0].Split(new string[] { "\n" + (i+1).ToString() + ";" }, 2, StringSplitOptions.RemoveEmptyEntries);
             resultingString.Add(temp[0]);
 
-            s[0] = new string(s[0].Remove(0, temp[0].Length-1).ToCharArray());
+            s[0] = new string(s[0].Remove(0, temp[0].Length).ToCharArray());
         }
 
         return resultingString.ToArray();
@@ -362,7 +362,7 @@ public class DataStream : MonoBehaviour
 
         try
         {
-            FileInfo[] info = dir.GetFiles();
+            if (!File.Exists(dir.FullName)) { return null; }
         }
         catch
         {
@@ -424,7 +424,15 @@ public class DataStream : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// Erases the downloaded images, so that the next start fetches the server's current ones.
+    /// </summary>
     public void EraseData()
     {
+        string dir = Path.Combine(Application.persistentDataPath, "images");
+        if (Directory.Exists(dir))
+        {
+            Directory.Delete(dir, true);
+        }
     }
 }

@@ -37,12 +37,15 @@ namespace UnityEngine
             Application.targetFrameRate = -1;
             Input.mousePosition = Vector3.zero;
             Input.touching = false;
+            downloads.Clear();
         }
 
         /// <summary>Registers a scene of the build list: build creates its objects.</summary>
         public static void AddScene(int index, string name, Action build) => scenes[index] = (name, build);
 
         public static string PersistentDataPath { set => Application.persistentDataPath = value; }
+
+        public static IEnumerable<Component> Components(GameObject go) => go.Components;
 
         public static IEnumerable<GameObject> Roots => objects.Where(g => g.transform.parent == null && g.inScene).ToList();
 
@@ -53,7 +56,12 @@ namespace UnityEngine
             return go;
         }
 
-        public static bool DownloadsPending => downloads.Any(w => !w.isDone);
+        /// <summary>A download counts until the frame after it is done, when its script has taken it.</summary>
+        public static bool DownloadsPending => downloads.Count > 0;
+
+        /// <summary>Waits in real time, up to timeout, until every download is done.</summary>
+        public static void WaitForDownloads(TimeSpan timeout) =>
+            System.Threading.Tasks.Task.WaitAll(downloads.Select(w => w.download).ToArray(), timeout);
 
         public static void Touch(Vector2 position)
         {
@@ -103,6 +111,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             time += 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            downloads.RemoveAll(w => w.isDone);
             if (pendingLoad != null)
             {
                 AsyncOperation op = pendingLoad;
@@ -131,7 +140,6 @@ namespace UnityEngine
             Resume(c => c.wait is WaitForEndOfFrame);
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
-            downloads.RemoveAll(w => w.isDone);
             if (pendingLevel >= 0)
             {
                 int level = pendingLevel;
@@ -223,7 +231,7 @@ namespace UnityEngine
         /// <summary>OnDisable for every behaviour that is active in the tree now; their coroutines end.</summary>
         internal static void Deactivating(GameObject go)
         {
-            if (!go.activeInHierarchy) return;
+            if (building || !go.activeInHierarchy) return;
             foreach (Transform child in go.transform.Children.ToList())
                 Deactivating(child.gameObject);
             foreach (MonoBehaviour m in go.Components.OfType<MonoBehaviour>().ToList())
@@ -324,9 +332,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void Log(object message) => Console.Error.WriteLine(message);
+        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 
     public static class SystemInfo

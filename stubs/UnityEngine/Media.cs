@@ -103,7 +103,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
-        private readonly Task<byte[]> download;
+        internal readonly Task<byte[]> download;
 
         public WWW(string url)
         {
