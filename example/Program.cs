@@ -96,7 +96,7 @@ public static class Program
             case "wait": Host.RunFor(float.Parse(w[1])); break;
             default:
                 GameObject at = w.Length > 1 ? Find(w[0]) : null;
-                if (at != null && Host.Components(at).Any(c => Method(c, w[1], w.Length - 2) != null))
+                if (at != null && Targets(at).Any(c => Method(c, w[1], w.Length - 2) != null))
                     Call(at, w[1], w.Skip(2).ToArray());
                 else
                     Call(UnityEngine.Object.FindObjectOfType<UIEventHandler>().gameObject, w[0], w.Skip(1).ToArray());
@@ -107,7 +107,7 @@ public static class Program
 
     static void Call(GameObject target, string name, string[] args)
     {
-        foreach (Component c in Host.Components(target))
+        foreach (object c in Targets(target))
         {
             MethodInfo m = Method(c, name, args.Length);
             if (m == null) continue;
@@ -118,7 +118,10 @@ public static class Program
         Console.WriteLine("no method " + name + " on " + target.name);
     }
 
-    static MethodInfo Method(Component c, string name, int count) =>
+    /// <summary>The object itself (a button may call SetActive on it) and its components.</summary>
+    static IEnumerable<object> Targets(GameObject target) => Host.Components(target).Prepend<object>(target);
+
+    static MethodInfo Method(object c, string name, int count) =>
         c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == count);
 
     static object Argument(Type type, string value)

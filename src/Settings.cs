@@ -394,8 +394,8 @@ public class Settings : MonoBehaviour
 
 
         // The profile constructor order is emo, alt, intr, rat, sel, ext, so dictionary keys are
-        // picked out of sequence here: 1 emo, 4 rat, 5 ext, 2 sel, 3 alt, 6 introvert.
-        myProfile = new profile(d[1], d[4], d[5], d[2], d[3], d[6], s);
+        // picked out of sequence here: 1 emo, 3 alt, 6 introvert, 4 rat, 2 sel, 5 ext.
+        myProfile = new profile(d[1], d[3], d[6], d[4], d[2], d[5], s);
 
     }
 

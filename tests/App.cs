@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 
@@ -21,6 +22,24 @@ static class App
         var server = new ExhibitionServer(port, data ?? ServerData);
         server.Start();
         return server;
+    }
+
+    /// <summary>A server data folder with a CSV of 57 racks, traits(rack) giving each rack's six values.</summary>
+    public static string Csv(System.Func<int, string> traits)
+    {
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllLines(Path.Combine(folder, "exponatInfos.csv"), new[] { "header" }.Concat(Enumerable.Range(1, 57)
+            .Select(i => i + ";Titel " + i + ";Spender " + i + ";Satz " + i + ";<p>Text</p>;bild" + i + ".jpg;ton" + i + ";" + traits(i))));
+        return folder;
+    }
+
+    /// <summary>The questionnaire, every answer pointing to rational: rational 20, self-centred 10, emotional 5.</summary>
+    public static void RationalQuestionnaire()
+    {
+        foreach (string tap in new[] { "StartOnlineButton", "SexDiv", "WeiterFrage2", "ManchmalBewahren", "WeiterFrage3",
+            "WeiterGeliebt Fragen_3", "WeiterFrage4", "InternetUnmoeglich", "WeiterFrage5", "set Fragen_5/Antworten/persönlich/Slider 5",
+            "WeiterLiebesBeweis Fragen_5", "WeiterFrage6", "DuschePeinlich", "WeiterFrage7", "WeiterJemandenHaben Fragen_7" })
+            Program.Tap(tap);
     }
 
     /// <summary>Loads the splash scene against the server on port; returns the app's data folder.</summary>
