@@ -78,7 +78,8 @@ public static class Program
     }
 
     /// <summary>
-    /// One tap: "[path] Method [argument]", "set PATH VALUE", "touch X Y", "release" or "wait SECONDS";
+    /// One tap: "[path] Method [argument]", "click PATH" (a button), "set PATH VALUE", "touch X Y",
+    /// "release" or "wait SECONDS";
     /// then frames run until the screen has settled.
     /// </summary>
     public static void Tap(string line)
@@ -90,6 +91,10 @@ public static class Program
                 GameObject target = Find(w[1]);
                 if (target.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(w[2]);
                 else target.GetComponent<Text>().text = w[2];
+                break;
+            case "click":
+                Button button = Find(w[1]).GetComponent<Button>();
+                if (button.interactable) button.onClick.Invoke();
                 break;
             case "touch": Host.Touch(new Vector2(float.Parse(w[1]), float.Parse(w[2]))); break;
             case "release": Host.Release(); break;
@@ -133,13 +138,22 @@ public static class Program
         return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    /// <summary>The object at a path of names from a scene root, active or not.</summary>
+    /// <summary>
+    /// The object at a path of names from a scene root, active or not; NAME#N is the Nth child of that
+    /// name, such as the fifth of the search buttons, which all have one name.
+    /// </summary>
     public static GameObject Find(string path)
     {
-        string[] parts = path.Split('/', 2);
-        GameObject root = Host.Roots.FirstOrDefault(r => r.name == parts[0]);
-        if (root == null || parts.Length == 1) return root;
-        return root.transform.Find(parts[1])?.gameObject;
+        string[] parts = path.Split('/');
+        Transform t = Host.Roots.FirstOrDefault(r => r.name == parts[0])?.transform;
+        foreach (string part in parts.Skip(1))
+        {
+            if (t == null) return null;
+            string[] nth = part.Split('#');
+            t = nth.Length == 1 ? t.Find(part)
+                : Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == nth[0]).ElementAtOrDefault(int.Parse(nth[1]) - 1);
+        }
+        return t?.gameObject;
     }
 
     static string[] Words(string line)
@@ -174,9 +188,10 @@ public static class Program
 
     static void Describe(Transform t, string path, StringBuilder screen)
     {
-        if (t.GetComponent<Text>() is Text text) screen.AppendLine("  " + path + ": \"" + text.text + "\"");
+        if (t.GetComponent<Text>() is Text text) screen.AppendLine("  " + path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
         if (t.GetComponent<Image>() is Image image)
-            screen.AppendLine("  " + path + ": " + (image.sprite == null ? "no image" : "image " + image.sprite.rect.width + "x" + image.sprite.rect.height));
+            screen.AppendLine("  " + path + ": " + (image.sprite == null ? "no image"
+                : "image " + image.sprite.rect.width + "x" + image.sprite.rect.height + (image.sprite.name == null ? "" : " " + image.sprite.name)));
         for (int i = 0; i < t.childCount; i++)
         {
             Transform child = t.GetChild(i);

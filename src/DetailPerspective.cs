@@ -424,9 +424,9 @@ public class DetailPerspective : MonoBehaviour
                 {
                     if (x[j].Contains("</cite>"))
                     {
-                        // Drops the seven characters of the closing tag from the end; the opening
-                        // tag stays in the shown text.
-                        text = text.Remove(text.Length - 7, 7);
+                        // Keeps the part after the opening tag and drops the seven characters of
+                        // the closing tag from its end.
+                        text = x[j].Remove(x[j].Length - 7, 7);
                         
                         t1.font = CiteFont;
                         t1.color = CiteColor;

@@ -925,9 +925,6 @@ public class UIEventHandler : MonoBehaviour
         {
 
             source.GetComponent<Image>().sprite = normalPauseButton;
-            // The normal play sprite is set last and so is the one shown while playing; the pause
-            // sprites are used only for highlight and press.
-            source.GetComponent<Image>().sprite = normalPlayButton;
             SpriteState newSpriteState;
             newSpriteState = new SpriteState();
             newSpriteState.highlightedSprite = highlightPauseButton;

@@ -52,6 +52,23 @@ public class SwipeTests
     }
 
     [Fact]
+    public void DetailFromTheSwipeViewShowsTheRackShownAndBackReturnsThere()
+    {
+        var server = StartSwiping(out _);
+        try
+        {
+            Program.Tap("ZeigeDetail");
+            Assert.Equal("Titel 42", Program.Find("ObjektDetail/Kopf/Titel").GetComponent<Text>().text);
+            Assert.Contains("/highlightrack.php?rack=42", server.Requests);
+
+            Program.Tap("Back");
+            Assert.True(Program.Find("ObjectTinder").activeSelf);
+            Assert.False(Program.Find("ObjektDetail").activeSelf);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
     public void TheTenthLikeShowsTheAchievement()
     {
         var server = StartSwiping(out _);

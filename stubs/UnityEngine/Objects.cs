@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name { get; set; }
+        public virtual string name { get; set; }
         internal bool destroyed;
 
         public static T FindObjectOfType<T>() where T : class
@@ -175,11 +175,10 @@ namespace UnityEngine
         public GameObject gameObject { get; private set; }
         public Transform transform => gameObject.transform;
 
-        internal void Attach(GameObject go)
-        {
-            gameObject = go;
-            name = go.name;
-        }
+        /// <summary>A component's name is its object's.</summary>
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+
+        internal void Attach(GameObject go) => gameObject = go;
 
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
     }
