@@ -131,6 +131,7 @@ public static class Program
 
     static object Argument(Type type, string value)
     {
+        if (type == typeof(byte[])) return System.IO.File.ReadAllBytes(value);
         if (type == typeof(GameObject)) return Find(value);
         if (type == typeof(Transform)) return Find(value).transform;
         if (typeof(Component).IsAssignableFrom(type))
