@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -116,8 +117,9 @@ public static class Program
         {
             MethodInfo m = Method(c, name, args.Length);
             if (m == null) continue;
-            ParameterInfo[] ps = m.GetParameters();
-            m.Invoke(c, ps.Select((p, i) => Argument(p.ParameterType, args[i])).ToArray());
+            // A pointer event is the event system's own: it is made here, not typed.
+            int next = 0;
+            m.Invoke(c, m.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) ? new PointerEventData() : Argument(p.ParameterType, args[next++])).ToArray());
             return;
         }
         Console.WriteLine("no method " + name + " on " + target.name);
@@ -127,7 +129,8 @@ public static class Program
     static IEnumerable<object> Targets(GameObject target) => Host.Components(target).Prepend<object>(target);
 
     static MethodInfo Method(object c, string name, int count) =>
-        c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == count);
+        c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == name && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == count);
 
     static object Argument(Type type, string value)
     {
