@@ -110,7 +110,8 @@ namespace UnityEngine
         /// <summary>One frame: start, fixed step, update, coroutines, end of frame.</summary>
         public static void RunFrame()
         {
-            time += 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            float delta = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            time += delta;
             downloads.RemoveAll(w => w.isDone);
             if (pendingLoad != null)
             {
@@ -133,10 +134,10 @@ namespace UnityEngine
                 foreach (Component c in g.Components.ToList())
                 {
                     if (c is MonoBehaviour m && m.started && m.enabled) m.SendMessageSafe("Update");
-                    else if (c is AudioSource a) a.Advance(1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
+                    else if (c is AudioSource a) a.Advance(delta);
                 }
             }
-            Resume(c => c.wait == null || (c.wait is WaitForSeconds w && time >= c.resumeAt - 1e-5f) || !(c.wait is YieldInstruction));
+            Resume(c => c.wait == null || (c.wait is WaitForSeconds && time >= c.resumeAt - 1e-5f) || !(c.wait is YieldInstruction));
             Resume(c => c.wait is WaitForEndOfFrame);
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
