@@ -42,6 +42,21 @@ static class App
             Program.Tap(tap);
     }
 
+    /// <summary>A scene of the engine alone: the manager's DataStream and TextParser, and what more adds.</summary>
+    public static TextParser Parser(System.Action more = null)
+    {
+        UnityEngine.Host.Reset();
+        UnityEngine.Host.AddScene(0, "Parser", () =>
+        {
+            var manager = new UnityEngine.GameObject("Manager");
+            manager.AddComponent<DataStream>();
+            manager.AddComponent<TextParser>();
+            more?.Invoke();
+        });
+        UnityEngine.Host.LoadScene(0);
+        return UnityEngine.Object.FindObjectOfType<TextParser>();
+    }
+
     /// <summary>Loads the splash scene against the server on port; returns the app's data folder.</summary>
     public static string Start(int port)
     {

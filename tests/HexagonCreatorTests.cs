@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,23 +12,18 @@ public class HexagonCreatorTests
     public void ProfileHexagonIsFilledFromTheCentreUpToItsCorners()
     {
         GameObject background = null;
-        Host.Reset();
-        Host.AddScene(0, "Profile", () =>
+        TextParser parser = App.Parser(() =>
         {
-            var manager = new GameObject("Manager");
-            manager.AddComponent<DataStream>();
-            manager.AddComponent<TextParser>();
             background = new GameObject("Background");
             background.AddComponent<Image>();
             var hexagon = background.AddComponent<HexagonCreator>();
-            Set(hexagon, "borderColor", Border);
-            Set(hexagon, "fillColor", Fill);
-            Set(hexagon, "rackColor", RackLine);
-            Set(hexagon, "size", 101);
+            AppScene.Set(hexagon, "borderColor", Border);
+            AppScene.Set(hexagon, "fillColor", Fill);
+            AppScene.Set(hexagon, "rackColor", RackLine);
+            AppScene.Set(hexagon, "size", 101);
             background.SetActive(false);
         });
-        Host.LoadScene(0);
-        Object.FindObjectOfType<TextParser>().ParseText("1;Titel;Spender;Satz;<p>Text</p>;bild.jpg;ton;1;1;1;1;1;1");
+        parser.ParseText("1;Titel;Spender;Satz;<p>Text</p>;bild.jpg;ton;1;1;1;1;1;1");
         // emotional (up) and rational (down) reach the rim, introvert (lower right) only a fifth.
         Settings.myProfile = new Settings.profile(5, 5, 1, 5, 5, 5, Settings.profile.Sex.div);
         background.GetComponent<HexagonCreator>().currentRack = 1;
@@ -47,7 +41,4 @@ public class HexagonCreatorTests
         // The rack's values, all 1, make a small outline around the centre.
         Assert.Equal(RackLine, tex.GetPixel(50, 50 + 10));
     }
-
-    internal static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 }

@@ -78,8 +78,7 @@ namespace UnityEngine
             building = true;
             try { scenes[index].build(); }
             finally { building = false; }
-            foreach (GameObject root in objects.Where(g => g.transform.parent == null).ToList())
-                Activated(root);
+            foreach (GameObject root in Roots) Activated(root);
         }
 
         internal static void LoadSceneAsync(string name, AsyncOperation op)
@@ -92,8 +91,7 @@ namespace UnityEngine
 
         private static void Unload()
         {
-            foreach (GameObject root in objects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
-                Deactivating(root);
+            foreach (GameObject root in Roots) Deactivating(root);
             foreach (GameObject g in objects) g.destroyed = true;
             objects = new List<GameObject>();
             routines.Clear();
