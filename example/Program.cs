@@ -81,11 +81,18 @@ public static class Program
     /// <summary>
     /// One tap: "[path] Method [argument]", "click PATH" (a button), "set PATH VALUE", "touch X Y",
     /// "release" or "wait SECONDS";
-    /// then frames run until the screen has settled.
+    /// then frames run until the screen has settled. As in the engine, an exception from a tap is
+    /// logged and the app goes on.
     /// </summary>
     public static void Tap(string line)
     {
-        string[] w = Words(line);
+        try { Do(Words(line)); }
+        catch (Exception e) { Debug.LogError(e is TargetInvocationException t ? t.InnerException : e); }
+        Settle();
+    }
+
+    static void Do(string[] w)
+    {
         switch (w[0])
         {
             case "set":
@@ -108,7 +115,6 @@ public static class Program
                     Call(UnityEngine.Object.FindObjectOfType<UIEventHandler>().gameObject, w[0], w.Skip(1).ToArray());
                 break;
         }
-        Settle();
     }
 
     static void Call(GameObject target, string name, string[] args)

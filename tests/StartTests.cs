@@ -99,4 +99,22 @@ public class StartTests
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void TapOnNoObjectIsLoggedAndTheNextTapWorks()
+    {
+        int port = App.FreePort();
+        var server = App.Server(port);
+        try
+        {
+            App.Start(port);
+
+            Program.Tap("click Suche/Nichts");
+            Program.Tap("SucheButtonHeader");
+
+            Assert.True(Program.Find("Suche").activeSelf);
+            Assert.Equal("57 Objekt 57", Titles()[56]);
+        }
+        finally { server.Stop(); }
+    }
 }
