@@ -279,6 +279,10 @@ public class DataStream : MonoBehaviour
         yield return new WaitForFixedUpdate();
         foreach (string filename in imagesToDownload)
         {
+            // Skipped files advance the bar too.
+            percent += (percentStep / 100);
+            ladebalken.localScale = new Vector3(percent, 1f, 1f);
+
             string[] tmp = filename.Split(new string[] { " " }, System.StringSplitOptions.RemoveEmptyEntries);
             if (tmp.Length < 1)
             {
@@ -331,10 +335,6 @@ public class DataStream : MonoBehaviour
                 System.IO.File.WriteAllBytes(targetPath, www.bytes);
                 www.Dispose();
             }
-
-            
-            percent += (percentStep / 100);
-            ladebalken.localScale = new Vector3(percent, 1f, 1f);
 
         }
         

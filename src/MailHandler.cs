@@ -22,7 +22,7 @@ public class MailHandler : MonoBehaviour
 
     /// <summary>
     /// Reads the form by fixed child names under infos; if a child is renamed, Find returns null
-    /// and the next call throws.
+    /// and the next call throws. A copy address, if given, gets the mail as CC.
     /// </summary>
     public void SendEmail(Transform infos) {
         
@@ -36,7 +36,7 @@ public class MailHandler : MonoBehaviour
             // The sender's own address only reaches the receiver through the body, because From is
             // always the configured account.
             string mailBody = "Gesendet von: " + absender + "\n\n\n" + inhalt;
-            StartCoroutine(SendMail("", new string[] {  }, mailBody));
+            StartCoroutine(SendMail("", string.IsNullOrEmpty(kopie) ? new string[] { } : new string[] { kopie }, mailBody));
         }
         catch (SmtpException e)
         {
@@ -92,6 +92,9 @@ public class MailHandler : MonoBehaviour
             smtpServer.Send(newMail);
         } catch(SmtpException e) {
             Debug.Log(e);
+        } finally {
+            // Closes the attachment's file, so the next send can write the photo again.
+            newMail.Dispose();
         }
         
     }

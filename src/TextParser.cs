@@ -69,12 +69,11 @@ public class TextParser : MonoBehaviour {
             count = rackNumber;
         }
 
-        // Empty fields are dropped by RemoveEmptyEntries, so a blank column shifts every later
-        // field to the left.
-        string[] info = t.Split(new string[] { ";" }, System.StringSplitOptions.RemoveEmptyEntries);
-        // Rows with 11 or fewer fields are replaced by an empty row with all traits zero, so the
-        // rack still exists.
-        if (info.Length <= 11)
+        // Empty fields keep their place, so a blank column leaves the later fields where they are.
+        string[] info = t.Split(new string[] { ";" }, System.StringSplitOptions.None);
+        // Rows with 11 or fewer fields, or with a blank trait, are replaced by an empty row with all
+        // traits zero, so the rack still exists.
+        if (info.Length <= 11 || System.Array.IndexOf(info, "", 6, 6) >= 0)
             info = new string[] { "", "", "", "'<p> </p>'", "", "", "0", "0", "0", "0", "0", "0" };
         titles.Add(rackNumber, info[0]);
         donor.Add(rackNumber, info[1]);
@@ -104,7 +103,7 @@ public class TextParser : MonoBehaviour {
         // the extension added and is stored with it.
         if (imageName[rackNumber].Contains(".jpg"))
         {
-            string ending = imageName[rackNumber].Split(new string[] { ".jpg", " " }, System.StringSplitOptions.RemoveEmptyEntries)[0];
+            string ending = imageName[rackNumber].Split(new string[] { ".jpg" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
             for (int i = 1; i <= 5; i++)
             {
                 data.DownloadImage(ending + "_" + i.ToString() + ".jpg");

@@ -141,12 +141,13 @@ public class UIEventHandler : MonoBehaviour
 
     }
 
+    private Coroutine mehrScroll;
+
     public void MehrButtonFooter()
     {
-        // Stopping all coroutines ends any slide still running, and also the audio slider update
-        // and any scroll-to-top on this component.
-        StopAllCoroutines();
-        StartCoroutine(MehrScroll(!MehrOptionen.activeSelf));
+        // Ends a slide still running; the audio slider update and the other coroutines go on.
+        if (mehrScroll != null) { StopCoroutine(mehrScroll); }
+        mehrScroll = StartCoroutine(MehrScroll(!MehrOptionen.activeSelf));
     }
 
     /// <summary>
@@ -458,8 +459,7 @@ public class UIEventHandler : MonoBehaviour
             Debug.Log("30 Dislikes");
         }
         t.anchoredPosition = Vector2.zero;
-        // All four components are zero here, not the identity rotation.
-        t.rotation = new Quaternion(0, 0, 0, 0);
+        t.rotation = Quaternion.identity;
 
     }
 
@@ -487,7 +487,7 @@ public class UIEventHandler : MonoBehaviour
             ShowAchievement(30);
         }
         t.anchoredPosition = Vector2.zero;
-        t.rotation = new Quaternion(0, 0, 0, 0);
+        t.rotation = Quaternion.identity;
     }
 
     private void SetNextImage(int number)
@@ -684,12 +684,13 @@ public class UIEventHandler : MonoBehaviour
 
         if (currentWindow == Window.Profil)
         {
-            SwitchWindow(prevWindow, true);
+            SwitchWindow(prevWindow, false);
         }
         else
         {
-            // The profile view is given the match currently shown in the swipe view.
-            profil.transform.Find("Background").GetComponent<HexagonCreator>().currentRack = tin.matches[tin.currentMatch];
+            // The profile view is given the match currently shown in the swipe view; past the end, the
+            // last one, which the end screen leaves in place.
+            profil.transform.Find("Background").GetComponent<HexagonCreator>().currentRack = tin.matches[Mathf.Min(tin.currentMatch, tin.matches.Length - 1)];
 
             SwitchWindow(Window.Profil, true);
         }

@@ -108,7 +108,7 @@ public class nonTinderDrag : MonoBehaviour
             // The badge is hidden on release, whatever the outcome.
             likeordislike.color = invisible;
             int fach = transform.GetChild(0).GetComponent<_Rack>().fach;
-            // Shorter drags snap back to where the drag began.
+            // Shorter drags snap back, untilted, to where the drag began.
             if (posX > 100f)
             {
                 uiEvent.LikeNonTinder();
@@ -116,6 +116,7 @@ public class nonTinderDrag : MonoBehaviour
             else
             {
                 GetComponent<RectTransform>().anchoredPosition = startPosition;
+                transform.rotation = Quaternion.identity;
             }
         }
         else
@@ -129,6 +130,7 @@ public class nonTinderDrag : MonoBehaviour
             else
             {
                 GetComponent<RectTransform>().anchoredPosition = startPosition;
+                transform.rotation = Quaternion.identity;
             }
         }
     }

@@ -50,6 +50,7 @@ public class MailTests : IClassFixture<MailStandIn>
     {
         StartApp("app@museum.example");
         int before = Directory.GetFiles(mail.Mails).Length;
+        Program.Tap("set Mail/Kopie/InputField/Text copy@example.org");
 
         Program.Tap("SendeMail Mail");
 
@@ -57,6 +58,7 @@ public class MailTests : IClassFixture<MailStandIn>
         Assert.Equal(before + 1, Directory.GetFiles(mail.Mails).Length);
         Assert.Contains("From: app@museum.example", sent);
         Assert.Contains("To: exhibits@museum.example", sent);
+        Assert.Contains("Cc: copy@example.org", sent);
         Assert.Contains("Gesendet von: visitor@example.org=0A=0A=0AEin altes Radio", sent);
     }
 
@@ -84,6 +86,8 @@ public class MailTests : IClassFixture<MailStandIn>
         Assert.Contains("name=photo.png", sent);
         Assert.Contains("Content-Disposition: attachment", sent);
         Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(photo)).Substring(0, 68), sent);
+        // The sent mail has let go of the photo's file.
+        using (File.Open(Path.Combine(Application.persistentDataPath, "photo.png"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
     }
 
     [Fact]

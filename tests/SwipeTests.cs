@@ -112,6 +112,12 @@ public class SwipeTests
             Program.Tap("ZeigeProfil");
             Assert.True(Program.Find("ObjectTinder").activeSelf);
             Assert.False(Program.Find("Profil").activeSelf);
+
+            // On the end screen, past the last match, the profile opens with the last one.
+            for (int i = 0; i < 57; i++) Program.Tap("Dislike");
+            Program.Tap("ZeigeProfil");
+            Assert.True(Program.Find("Profil").activeSelf);
+            Assert.Equal(Program.Find("ObjectTinder").GetComponent<Tinder>().matches[56], background.GetComponent<HexagonCreator>().currentRack);
         }
         finally { server.Stop(); }
     }

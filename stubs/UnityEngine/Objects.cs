@@ -225,6 +225,7 @@ namespace UnityEngine
         }
 
         public void StopAllCoroutines() => Host.StopCoroutines(this);
+        public void StopCoroutine(Coroutine routine) => routine.stopped = true;
     }
 
     public class Transform : Component
