@@ -54,16 +54,15 @@ public class DataStream : MonoBehaviour
 
         try
         {
-            HttpWebResponse response1 = (HttpWebResponse) request.GetResponse();
-            objStream = response1.GetResponseStream();
+            WebResponse response = request.GetResponse();
+            objStream = response.GetResponseStream();
 
             StreamReader objReader = new StreamReader(objStream);
             
             String objResponse = objReader.ReadToEnd();
             objReader.Close();
 
-            String temp = objResponse.Replace("\n", string.Empty);
-            return temp == answerRequest;
+            return objResponse.Replace("\n", string.Empty) == answerRequest;
         }
         catch
         {
@@ -91,7 +90,7 @@ public class DataStream : MonoBehaviour
             string[] temp = s[0].Split(new string[] { "\n" + (i+1).ToString() + ";" }, 2, StringSplitOptions.RemoveEmptyEntries);
             resultingString.Add(temp[0]);
 
-            s[0] = new string(s[0].Remove(0, temp[0].Length).ToCharArray());
+            s[0] = s[0].Remove(0, temp[0].Length);
         }
 
         return resultingString.ToArray();
@@ -120,8 +119,8 @@ public class DataStream : MonoBehaviour
 
         try
         {
-            HttpWebResponse response1 = (HttpWebResponse)request.GetResponse();
-            objStream = response1.GetResponseStream();
+            WebResponse response = request.GetResponse();
+            objStream = response.GetResponseStream();
 
             StreamReader objReader = new StreamReader(objStream);
 
@@ -137,7 +136,7 @@ public class DataStream : MonoBehaviour
 
                 // Removes the part just taken, so the next split starts at the following rack's
                 // block.
-                objResponse = new string(objResponse.Remove(0, temp[0].Length).ToCharArray());
+                objResponse = objResponse.Remove(0, temp[0].Length);
             }
 
             // Set on success and on failure alike, so StartUp moves on either way; callers must
@@ -169,8 +168,8 @@ public class DataStream : MonoBehaviour
 
         try
         {
-            HttpWebResponse response1 = (HttpWebResponse)request.GetResponse();
-            objStream = response1.GetResponseStream();
+            WebResponse response = request.GetResponse();
+            objStream = response.GetResponseStream();
 
             StreamReader objReader = new StreamReader(objStream);
 
@@ -217,8 +216,8 @@ public class DataStream : MonoBehaviour
 
             try
             {
-                HttpWebResponse response1 = (HttpWebResponse)request.GetResponse();
-                objStream = response1.GetResponseStream();
+                WebResponse response = request.GetResponse();
+                objStream = response.GetResponseStream();
 
                 StreamReader objReader = new StreamReader(objStream);
 

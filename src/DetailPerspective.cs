@@ -292,9 +292,7 @@ public class DetailPerspective : MonoBehaviour
     /// <returns></returns>
     IEnumerator LoadAdditionalSprites(int fach)
     {
-        Sprite first = firstImage;
-
-        sprites.Add(first);
+        sprites.Add(firstImage);
 
         for (int i = 1; i <= 5; i++)
         {

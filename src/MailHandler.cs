@@ -40,7 +40,7 @@ public class MailHandler : MonoBehaviour
         }
         catch (SmtpException e)
         {
-            Debug.Log((object)e);
+            Debug.Log(e);
         }
     }
 
@@ -80,7 +80,7 @@ public class MailHandler : MonoBehaviour
 
         SmtpClient smtpServer = new SmtpClient(smtpId);
         smtpServer.Port = port;
-        smtpServer.Credentials = new NetworkCredential(user, pw) as ICredentialsByHost;
+        smtpServer.Credentials = new NetworkCredential(user, pw);
         smtpServer.EnableSsl = true;
         // This callback applies to every connection in the process. It accepts a certificate only
         // when there are no policy errors.

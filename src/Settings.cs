@@ -161,8 +161,7 @@ public class Settings : MonoBehaviour
     public static bool CheckOnline()
     {
         // Throws if no DataStream was found in Start, since data stays null.
-        bool b = data.CheckOnline();
-        return b;
+        return data.CheckOnline();
 
     }
 
@@ -248,8 +247,6 @@ public class Settings : MonoBehaviour
         int sel = 0;
         int ext = 0;
 
-
-        Settings.profile p;
 
         // These four pairs add their raw values, while the other three questions add a fixed 5 for
         // the chosen code.
@@ -384,8 +381,7 @@ public class Settings : MonoBehaviour
         // 5, 0 become 5, 2.5, 0.2. Zero is raised to 0.2 so no trait is ever exactly zero.
         for (int i = 1; i <= d.Count; i++)
         {
-            float transform = (d[i] / max) * 5;
-            d[i] = transform;
+            d[i] = (d[i] / max) * 5;
             if (d[i] == 0)
             {
                 d[i] = 0.2f;

@@ -117,8 +117,7 @@ public class TextParser : MonoBehaviour {
             {
                 data.DownloadImage(ending + "_" + i.ToString() + ".jpg");
             }
-            string s = ending + ".jpg";
-            imageName[rackNumber] = s;
+            imageName[rackNumber] = ending + ".jpg";
         }
 
 

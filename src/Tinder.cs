@@ -59,8 +59,6 @@ public class Tinder : MonoBehaviour {
             Debug.LogWarning("No Matches");
         }
         
-        _Rack firstRack = mainImage.GetComponent<_Rack>();
-        
         SetMatch();
     }
 

@@ -417,7 +417,6 @@ public class UIEventHandler : MonoBehaviour
 
     public void DislikeNonTinder()
     {
-        int r = nTin.rack;
         Settings.myProfile.AddDislike();
         SwitchWindow(Window.Suche, false);
     }

@@ -39,8 +39,6 @@ public class nonTinder : MonoBehaviour
         data = FindObjectOfType<DataStream>();
         parser = FindObjectOfType<TextParser>();
 
-        _Rack currentRack = mainImage.GetComponent<_Rack>();
-
         SetMatch();
     }
 
@@ -59,9 +57,8 @@ public class nonTinder : MonoBehaviour
     }
 
     public void SetMatch() {
-        int currentRack = rack;
         // The sprite slots are left empty here; UpdateImages loads the image separately.
-        mainImage.GetComponent<_Rack>().SetRack(currentRack, parser.GetTitle(currentRack), parser.GetFirstSentence(currentRack), parser.GetExhibitText(currentRack), new Sprite[2], null);
+        mainImage.GetComponent<_Rack>().SetRack(rack, parser.GetTitle(rack), parser.GetFirstSentence(rack), parser.GetExhibitText(rack), new Sprite[2], null);
         UpdateText();
         UpdateImages();
     }

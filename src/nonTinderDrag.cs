@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -31,7 +30,6 @@ public class nonTinderDrag : MonoBehaviour
     void Start()
     {
         inputScript = FindObjectOfType<InputHandler>();
-        EventTrigger eventTrigger = GetComponent<EventTrigger>();
         uiEvent = FindObjectOfType<UIEventHandler>();
         myTransform = GetComponent<RectTransform>();
     }
@@ -107,7 +105,6 @@ public class nonTinderDrag : MonoBehaviour
         {
             // The badge is hidden on release, whatever the outcome.
             likeordislike.color = invisible;
-            int fach = transform.GetChild(0).GetComponent<_Rack>().fach;
             // Shorter drags snap back, untilted, to where the drag began.
             if (posX > 100f)
             {
@@ -122,7 +119,6 @@ public class nonTinderDrag : MonoBehaviour
         else
         {
             likeordislike.color = invisible;
-            int fach = transform.GetChild(0).GetComponent<_Rack>().fach;
             if (posX < (-100f))
             {
                 uiEvent.DislikeNonTinder();
