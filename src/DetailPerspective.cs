@@ -301,12 +301,12 @@ public class DetailPerspective : MonoBehaviour
 
             try
             {
-                string n = parser.GetImageName(fach);
-                string n2 = n.Split(new string[] { ".jpg", " " }, System.StringSplitOptions.RemoveEmptyEntries)[0];
+                string imageName = parser.GetImageName(fach);
+                string baseName = imageName.Split(new string[] { ".jpg", " " }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
-                string m = n2 + "_" + i + ".jpg";
+                string fileName = baseName + "_" + i + ".jpg";
 
-                Sprite s = data.LoadImageFromFile(m);
+                Sprite s = data.LoadImageFromFile(fileName);
 
                 if (s == null)
                 {

@@ -89,8 +89,8 @@ public class StartUp : MonoBehaviour {
                 search.transform.Find("FachNummer").GetComponent<Text>().text = i.ToString(); ;
             search.transform.Find("Titel").GetComponent<Text>().text = parser.GetTitle(i);
             // Copies the loop variable so each listener keeps its own rack number.
-            int direct = i;
-            search.GetComponent<Button>().onClick.AddListener(() => uIEvent.ZeigePseudoTinder(direct));
+            int rack = i;
+            search.GetComponent<Button>().onClick.AddListener(() => uIEvent.ZeigePseudoTinder(rack));
         }
         
     }

@@ -13,7 +13,7 @@ public class TextParser : MonoBehaviour {
     [SerializeField]
     Dictionary<int, string> donor = new Dictionary<int, string>();
     [SerializeField]
-    Dictionary<int, string> firstSentece = new Dictionary<int, string>();
+    Dictionary<int, string> firstSentence = new Dictionary<int, string>();
     [SerializeField]
     Dictionary<int, string[]> exhibitText = new Dictionary<int, string[]>();
     [SerializeField]
@@ -77,7 +77,7 @@ public class TextParser : MonoBehaviour {
             info = new string[] { "", "", "", "'<p> </p>'", "", "", "0", "0", "0", "0", "0", "0" };
         titles.Add(rackNumber, info[0]);
         donor.Add(rackNumber, info[1]);
-        firstSentece.Add(rackNumber, info[2]);
+        firstSentence.Add(rackNumber, info[2]);
         imageName.Add(rackNumber, info[4]);
         audioName.Add(rackNumber, info[5]);
         emotional.Add(rackNumber, int.Parse(info[6]));
@@ -103,21 +103,21 @@ public class TextParser : MonoBehaviour {
         // the extension added and is stored with it.
         if (imageName[rackNumber].Contains(".jpg"))
         {
-            string ending = imageName[rackNumber].Split(new string[] { ".jpg" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
+            string baseName = imageName[rackNumber].Split(new string[] { ".jpg" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
             for (int i = 1; i <= 5; i++)
             {
-                data.DownloadImage(ending + "_" + i.ToString() + ".jpg");
+                data.DownloadImage(baseName + "_" + i.ToString() + ".jpg");
             }
-            Debug.Log(ending);
+            Debug.Log(baseName);
         }
         else
         {
-            string ending = imageName[rackNumber];
+            string baseName = imageName[rackNumber];
             for (int i = 1; i <= 5; i++)
             {
-                data.DownloadImage(ending + "_" + i.ToString() + ".jpg");
+                data.DownloadImage(baseName + "_" + i.ToString() + ".jpg");
             }
-            imageName[rackNumber] = ending + ".jpg";
+            imageName[rackNumber] = baseName + ".jpg";
         }
 
 
@@ -145,7 +145,7 @@ public class TextParser : MonoBehaviour {
 
     public string GetFirstSentence(int rack)
     {
-        return firstSentece[rack];
+        return firstSentence[rack];
     }
 
     public string[] GetExhibitText(int rack)

@@ -978,7 +978,7 @@ public class UIEventHandler : MonoBehaviour
 
     #endregion
 
-    #region Utillities
+    #region Utilities
 
     private GameObject GetWindowObject(Window w)
     {

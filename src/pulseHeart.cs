@@ -13,7 +13,7 @@ public class pulseHeart : MonoBehaviour {
     {
         // Stops any earlier loop, so re-enabling never runs two loops at once.
         StopAllCoroutines();
-        StartCoroutine(DoStuff());
+        StartCoroutine(Pulse());
     }
 
     void OnDisable()
@@ -21,7 +21,7 @@ public class pulseHeart : MonoBehaviour {
         StopAllCoroutines();
     }
 
-    private IEnumerator DoStuff() {
+    private IEnumerator Pulse() {
         // Only x scale changes, by 1/48 per frame, so one sweep from -0.1 to 1 takes about 53
         // frames.
         delta = Vector3.right / 48f;
