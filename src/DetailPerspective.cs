@@ -302,7 +302,7 @@ public class DetailPerspective : MonoBehaviour
             try
             {
                 string imageName = parser.GetImageName(fach);
-                string baseName = imageName.Split(new string[] { ".jpg", " " }, System.StringSplitOptions.RemoveEmptyEntries)[0];
+                string baseName = imageName.Split(new string[] { ".jpg" }, System.StringSplitOptions.RemoveEmptyEntries)[0];
 
                 string fileName = baseName + "_" + i + ".jpg";
 

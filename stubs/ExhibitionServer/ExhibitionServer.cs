@@ -43,7 +43,7 @@ public class ExhibitionServer
 
     void Answer(HttpListenerContext context)
     {
-        string path = context.Request.Url.AbsolutePath;
+        string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
         string rack = context.Request.QueryString["rack"];
         Requests.Enqueue(context.Request.Url.PathAndQuery);
         Console.WriteLine("GET " + context.Request.Url.PathAndQuery);
